@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameTests {
+	readonly StringWriter output = new StringWriter();
+
+	public GameTests() {
+		Console.SetOut(output);
+		Game.Start();
+	}
+
+	static void Run(params string[] lines) { foreach (var line in lines) Assert.True(Game.Do(line), line); }
+	static Transform[] All(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.name == name).ToArray();
+	static Transform[] Balls => All("ball(Clone)");
+	static Transform[] Goals => All("goal(Clone)");
+	static bool Won() => GameObject.Find("level_complete_image").transform.position.y == 0;
+	static void ToMain() => Run("click playButton", "click startButton", "frames 1");
+	static void Put(Transform ball, Transform goal, float dx, float dy) { ball.position = new Vector3(goal.position.x + dx, goal.position.y + dy, 0); }
+	static void Place(float dx, float dy) {
+		for (int i = 0; i < Balls.Length; i++) Put(Balls[i], Goals[i], dx, dy);
+		Run("frames 1");
+	}
+	static void Win() { Place(0, 0); Run("frames 152"); }
+	int Played(string clip) => output.ToString().Split('\n').Count(line => line == "sound: " + clip);
+	static void SoundIs(bool on) {
+		Assert.Equal(on, GameObject.Find("SharedDataObject").GetComponent<SharedDataScript>().canPlaySound());
+		Assert.Equal(on, GameObject.Find("menuSoundOn") != null);
+		Assert.Equal(!on, GameObject.Find("menuSoundOff") != null);
+	}
+
+	[Fact]
+	public void MenuSwitchesSoundAndOpensInstructions() {
+		Run("frames 1");
+		SoundIs(true);
+		Run("click offButton");
+		SoundIs(false);
+		Run("click onButton");
+		SoundIs(true);
+		Run("click playButton");
+		Assert.Equal("instructions", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void StartButtonOpensMain() {
+		Run("click playButton", "click startButton");
+		Assert.Equal("main", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void MainHoldsABallAGoalAndASafeboxForEachOfTheCount() {
+		ToMain();
+		int count = GameObject.Find("SharedDataObject").GetComponent<SharedDataScript>().ballCount();
+		Assert.Equal(count, Balls.Length);
+		Assert.Equal(count, All("safebox(Clone)").Length);
+		Assert.Equal(count, Goals.Select(g => (g.position.x, g.position.y)).Distinct().Count());
+		Assert.All(Goals, g => Assert.True(g.position.x % 2 == 0 && Math.Abs(g.position.x) <= 6 && g.position.y % 2 == 0 && Math.Abs(g.position.y) <= 4));
+		Assert.False(Won());
+		Assert.Equal(1, Played("bgMusic (loop)"));
+	}
+
+	[Fact]
+	public void ArrowKeysAndButtonsMoveEveryBall() {
+		ToMain();
+		Place(0, 1);
+		var before = Balls.Select(b => b.position).ToArray();
+		Run("key RightArrow 4", "hold DownButton 2");
+		for (int i = 0; i < before.Length; i++) {
+			Assert.Equal(before[i].x + 0.2, Balls[i].position.x, 3);
+			Assert.Equal(before[i].y - 0.1, Balls[i].position.y, 3);
+		}
+	}
+
+	[Fact]
+	public void ABallMovedIntoAnotherGoesBack() {
+		ToMain();
+		if (Balls.Length < 2) Win();
+		Balls[0].position = new Vector3(20, 0, 0);
+		Balls[1].position = new Vector3(21.02f, 0, 0);
+		Balls[0].GetComponent<BallScript>().moveRight();
+		Run("frames 1");
+		Assert.Equal(20, Balls[0].position.x);
+	}
+
+	[Fact]
+	public void EveryBallInAGoalWinsAndTheNextLevelHasOneMoreBall() {
+		ToMain();
+		Place(0, 1);
+		Run("frames 31");
+		int count = Balls.Length;
+		var game = GameObject.Find("MainGame");
+		Place(0, 0);
+		Assert.Equal(1, Played("goal"));
+		Assert.Equal(1, Played("gameWon"));
+		Assert.True(Won());
+		Run("frames 150");
+		Assert.Same(game, GameObject.Find("MainGame"));
+		Run("frames 2");
+		Assert.NotSame(game, GameObject.Find("MainGame"));
+		Assert.Equal(Math.Min(count + 1, 15), Balls.Length);
+	}
+
+	[Fact]
+	public void RAndRestartButtonStartMainAgain() {
+		ToMain();
+		int count = Balls.Length;
+		foreach (var restart in new[] { "key R", "click RestartButton" }) {
+			var game = GameObject.Find("MainGame");
+			Run(restart, "frames 1");
+			Assert.NotSame(game, GameObject.Find("MainGame"));
+			Assert.Equal(count, Balls.Length);
+		}
+	}
+
+	[Fact]
+	public void EscapeAndExitButtonQuit() {
+		foreach (var exit in new[] { "key Escape", "click ExitButton" }) {
+			Game.Start();
+			ToMain();
+			Assert.False(Application.quit);
+			Run(exit);
+			Assert.True(Application.quit);
+		}
+	}
+
+	[Fact]
+	public void CameraGrowsUntilBothMarkersShowThenHolds() {
+		ToMain();
+		Run("frames 100");
+		float size = Camera.main.orthographicSize;
+		Assert.InRange(size, 4, 4.02f);
+		Run("frames 10");
+		Assert.Equal(size, Camera.main.orthographicSize);
+	}
+
+	[Fact]
+	public void WithTheSoundOffMainPlaysNothing() {
+		Run("click offButton");
+		ToMain();
+		Place(0, 1);
+		Run("frames 31");
+		Place(0, 0);
+		Assert.True(Won());
+		Assert.DoesNotContain("sound:", output.ToString());
+	}
+}
