@@ -44,6 +44,16 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void RevolverTurnsADegreeAFrame() {
+		var revolver = GameObject.Find("Revolver").transform;
+		for (int frame = 1; frame <= 5; frame++) {
+			Run("frames 1");
+			var angles = revolver.rotation.eulerAngles;
+			Assert.Equal(new double[] { frame, frame, frame }, new double[] { angles.x, angles.y, angles.z }.Select(a => Math.Round(a, 2)));
+		}
+	}
+
+	[Fact]
 	public void StartButtonOpensMain() {
 		Run("click playButton", "click startButton");
 		Assert.Equal("main", Application.loadedLevelName);

@@ -9,6 +9,6 @@ public class RevolveScript : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		gameObject.transform.rotation = Quaternion.Euler(new Vector3(gameObject.transform.rotation.x+1, gameObject.transform.rotation.y+1, gameObject.transform.rotation.z+1));
+		gameObject.transform.rotation = Quaternion.Euler(new Vector3(gameObject.transform.rotation.eulerAngles.x+1, gameObject.transform.rotation.eulerAngles.y+1, gameObject.transform.rotation.eulerAngles.z+1));
 	}
 }
