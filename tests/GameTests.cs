@@ -19,11 +19,16 @@ public class GameTests {
 	static bool Won() => GameObject.Find("level_complete_image").transform.position.y == 0;
 	static void ToMain() => Run("click playButton", "click startButton", "frames 1");
 	static void Put(Transform ball, Transform goal, float dx, float dy) { ball.position = new Vector3(goal.position.x + dx, goal.position.y + dy, 0); }
+	static void Move(Transform ball, Transform goal, float dx, float dy) {
+		Put(ball, goal, dx, dy);
+		Run("frames 1");
+	}
 	static void Place(float dx, float dy) {
 		for (int i = 0; i < Balls.Length; i++) Put(Balls[i], Goals[i], dx, dy);
 		Run("frames 1");
 	}
-	static void Win() { Place(0, 0); Run("frames 152"); }
+	static void Win() { Place(0, 1); Place(0, 0); }
+	static void NextLevel() { Win(); Run("frames 152"); }
 	int Played(string clip) => output.ToString().Split('\n').Count(line => line == "sound: " + clip);
 	static void SoundIs(bool on) {
 		Assert.Equal(on, GameObject.Find("SharedDataObject").GetComponent<SharedDataScript>().canPlaySound());
@@ -86,7 +91,7 @@ public class GameTests {
 	[Fact]
 	public void ABallMovedIntoAnotherGoesBack() {
 		ToMain();
-		if (Balls.Length < 2) Win();
+		if (Balls.Length < 2) NextLevel();
 		Balls[0].position = new Vector3(20, 0, 0);
 		Balls[1].position = new Vector3(21.02f, 0, 0);
 		Balls[0].GetComponent<BallScript>().moveRight();
@@ -149,10 +154,82 @@ public class GameTests {
 	public void WithTheSoundOffMainPlaysNothing() {
 		Run("click offButton");
 		ToMain();
-		Place(0, 1);
-		Run("frames 31");
-		Place(0, 0);
+		Win();
 		Assert.True(Won());
 		Assert.DoesNotContain("sound:", output.ToString());
+	}
+
+	[Fact]
+	public void BallCountGrowsByOneAWonLevelUpTo15() {
+		ToMain();
+		for (int count = Balls.Length; count <= 15; count++) {
+			NextLevel();
+			Assert.Equal(Math.Min(count + 1, 15), Balls.Length);
+		}
+	}
+
+	[Fact]
+	public void GoalSoundsWithin30FramesOfTheLastAreNotPlayed() {
+		ToMain();
+		Place(0, 1);
+		Run("frames 31");
+		var ball = Balls[0];
+		var goal = Goals[0];
+		Move(ball, goal, 0, 0);
+		Move(ball, goal, 0, 1);
+		Run("frames 31");
+		Move(ball, goal, 0, 0);
+		Run("frames 31");
+		Move(ball, goal, 0, 1);
+		Assert.Equal(2, Played("goal"));
+		Assert.Equal(1, Played("ungoal"));
+	}
+
+	[Fact]
+	public void TheLevelIsWonOnlyWhileEveryBallIsInAGoalOfItsOwn() {
+		ToMain();
+		if (Balls.Length < 2) NextLevel();
+		Place(0, 1);
+		var balls = Balls;
+		var goals = Goals;
+		Move(balls[0], goals[0], 0, 0);
+		Assert.False(Won());
+		Move(balls[0], goals[0], 0, 1);
+		for (int i = 1; i < balls.Length; i++) Put(balls[i], goals[i], 0, 0);
+		Run("frames 1");
+		Assert.False(Won());
+		Move(balls[1], goals[1], 0, 1);
+		Move(balls[0], goals[0], -0.7f, 0);
+		Move(balls[1], goals[0], 0.7f, 0);
+		Assert.False(Won());
+	}
+
+	[Fact]
+	public void AWonLevelTakesNoMovesNorRestartsButTheExitButtonStillQuits() {
+		ToMain();
+		Win();
+		var game = GameObject.Find("MainGame");
+		var before = Balls.Select(b => b.position).ToArray();
+		Run("key RightArrow", "hold RightButton 2", "key R", "click RestartButton");
+		Assert.Same(game, GameObject.Find("MainGame"));
+		Assert.Equal(before, Balls.Select(b => b.position));
+		Run("click ExitButton");
+		Assert.True(Application.quit);
+	}
+
+	[Fact]
+	public void ClicksOffTheButtonsDoNothing() {
+		Run("click Revolver");
+		SoundIs(true);
+		Run("click playButton", "click Instructions");
+		Assert.Equal("instructions", Application.loadedLevelName);
+		Run("click startButton", "frames 1");
+		Place(0, 1);
+		var game = GameObject.Find("MainGame");
+		var before = Balls.Select(b => b.position).ToArray();
+		Run("click leftMarker", "click level_complete_image", "click ball(Clone)");
+		Assert.Same(game, GameObject.Find("MainGame"));
+		Assert.Equal(before, Balls.Select(b => b.position));
+		Assert.False(Application.quit);
 	}
 }
