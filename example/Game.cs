@@ -19,7 +19,8 @@ public static class Game {
 		var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		int frames = 1;
 		KeyCode key = 0;
-		if (w.Length < 2 || w[0] == "key" && !Enum.TryParse(w[1], out key) || w[0] != "key" && w[0] != "click" && w[0] != "hold" && w[0] != "frames" || !int.TryParse(w.Length > 2 ? w[2] : w[0] == "frames" ? w[1] : "1", out frames)) {
+		bool known = w.Length > 1 && (w[0] == "click" || w[0] == "hold" || w[0] == "frames" || w[0] == "key" && Enum.TryParse(w[1], out key));
+		if (!known || !int.TryParse(w.Length > 2 ? w[2] : w[0] == "frames" ? w[1] : "1", out frames)) {
 			Console.WriteLine("commands: click NAME, hold NAME N, key KEY N, frames N");
 			return false;
 		}

@@ -24,7 +24,9 @@ public class GameTests {
 		Run("frames 1");
 	}
 	static void Place(float dx, float dy) {
-		for (int i = 0; i < Balls.Length; i++) Put(Balls[i], Goals[i], dx, dy);
+		var balls = Balls;
+		var goals = Goals;
+		for (int i = 0; i < balls.Length; i++) Put(balls[i], goals[i], dx, dy);
 		Run("frames 1");
 	}
 	static void Win() { Place(0, 1); Place(0, 0); }
