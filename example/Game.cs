@@ -42,7 +42,7 @@ public static class Game {
 		foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>()) {
 			var line = $"  {t.gameObject.name} {Text(t.position)}";
 			if (t.GetComponent<RevolveScript>() != null) line += " rotation " + Text(t.rotation.eulerAngles);
-			if (t.GetComponent<Camera>() != null) line += $" size {t.GetComponent<Camera>().orthographicSize:F2}";
+			if (t.GetComponent<Camera>() is Camera camera) line += $" size {camera.orthographicSize:F2}";
 			Console.WriteLine(line);
 		}
 	}
