@@ -259,18 +259,18 @@ public class MainGameScript : MonoBehaviour {
 		private List<Point> allPoints = new List<Point>();
 		
 		public PointDB() {
-			for(int hm1 = -6; hm1 <= 6; hm1+= 2) {
-				for(int hm2 = -4; hm2 <= 4; hm2+= 2) {
-					Point point = new Point(hm1, hm2);
+			for(int x = -6; x <= 6; x+= 2) {
+				for(int y = -4; y <= 4; y+= 2) {
+					Point point = new Point(x, y);
 					allPoints.Add(point);
 				}
 			}
 		}
 		
 		public Point newPoint() {
-			Point pp = allPoints[UnityEngine.Random.Range(0, allPoints.Count)];
-			allPoints.Remove(pp);
-			return pp;
+			Point point = allPoints[UnityEngine.Random.Range(0, allPoints.Count)];
+			allPoints.Remove(point);
+			return point;
 		}
 	}
 	
