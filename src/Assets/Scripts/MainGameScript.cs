@@ -11,18 +11,18 @@ public class MainGameScript : MonoBehaviour {
 	private Dictionary<int, BallScript> ballsIdMap = new Dictionary<int, BallScript>();	//key is ballInstanceID, value is actual ball object
 	private Dictionary<int, BallScript> goaledBallsIdMap = new Dictionary<int, BallScript>();	//key is ballInstanceID, value is actual ball object
 	private List<int> usedGoals = new List<int>();
-	private SharedDataScript constants;
+	private SharedDataScript sharedDataScript;
 	private SoundPlayerScript soundPlayerScript;
 	
 	private bool gameOver;
 	private int gameOverFrameCount;
 	
 	void Start() {
-		GameObject constantsObj = GameObject.Find("SharedDataObject");
-		constants = constantsObj.GetComponent<SharedDataScript>();
+		GameObject sharedDataObj = GameObject.Find("SharedDataObject");
+		sharedDataScript = sharedDataObj.GetComponent<SharedDataScript>();
 		
-		GameObject sObj = GameObject.Find("SoundPlayer");
-		soundPlayerScript = sObj.GetComponent<SoundPlayerScript>();
+		GameObject soundPlayerObj = GameObject.Find("SoundPlayer");
+		soundPlayerScript = soundPlayerObj.GetComponent<SoundPlayerScript>();
 		
 		hideLevelCompletePopup();
 		initializeGoals();
@@ -139,7 +139,7 @@ public class MainGameScript : MonoBehaviour {
 	private void initializeGoals() {
 		PointDB db = new PointDB();
 		RandomOrientation orient = new RandomOrientation();
-		for(float i = 0; i < constants.ballCount(); i++) {
+		for(float i = 0; i < sharedDataScript.ballCount(); i++) {
 			//create a square goal which is also red
 			Point p = db.newPoint();
 			Vector3 location = new Vector3(p.X, p.Y, 0);
@@ -200,7 +200,7 @@ public class MainGameScript : MonoBehaviour {
 			usedGoals.Add(goalID);
 			
 			if(goaledBallsIdMap.Count == ballsIdMap.Count) {
-				constants.increaseBallCount();
+				sharedDataScript.increaseBallCount();
 				gameWon();
 			}
 		}
